@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 namespace Garretor.Motion.TrajectoryPlannings
 {
-    class TrajectoryPlanning
+    public class TrajectoryPlanning
     {
 
         private struct GetDVTpara
@@ -629,6 +629,8 @@ namespace Garretor.Motion.TrajectoryPlannings
             {
                 s0 = (Math.Pow(X, 2) - Math.Pow(velAndacc[0], 2)) / 2.0 / velAndacc[3];
                 s1 = (Math.Pow(X, 2) - Math.Pow(velAndacc[2], 2)) / 2.0 / velAndacc[4];
+                t0 = (X - velAndacc[0]) / velAndacc[3];
+                disVelTime = new DisVelTime[numOfPoints];
                 for (int i = 0; i < numOfPoints; i++)
                 {
                     if (i == 0)
@@ -645,7 +647,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         }
                     else
                     {
-                        sumLength = sumLength + lengthBetweenPoints[i];
+                        sumLength = sumLength + lengthBetweenPoints[i - 1];
                         double time = 0;
                         if (sumLength <= s0)
                         {
@@ -656,7 +658,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         {
 
                             disVelTime[i].vel = Math.Sqrt(2.0 * velAndacc[4] * (length - sumLength) + Math.Pow(velAndacc[2], 2));
-                            time = (velAndacc[1] - disVelTime[i].vel) / velAndacc[4] + t0;
+                            time = (X - disVelTime[i].vel) / velAndacc[4] + t0;
                         }
                         if (theLast == new DisVelTime(0, 0, 0))
                         {
