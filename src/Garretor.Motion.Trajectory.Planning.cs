@@ -6,19 +6,19 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
     {
         //*********************函数声明********************************
         [System.Runtime.InteropServices.DllImport("Trajectory_Planning.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        static extern int GetStraightLine(int numPoint, double[] point, double[] deta_t, int num1, ref double[] coordinates, out int numInterpPoints, double[] v_a, double[] w_alpha, ref double length, ref double time, int num2, ref double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, out double[] pointTimeSet, out double[] pointDisSet);
+        static extern int GetStraightLine(int numPoint, double[] point, double[] deta_t, int num1, double[] coordinates, out int numInterpPoints, double[] v_a, double[] w_alpha, ref double length, ref double time, int num2, double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, double[] pointTimeSet, double[] pointDisSet);
 
         [System.Runtime.InteropServices.DllImport("Trajectory_Planning.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        static extern int GetCircle(int numPoint, double[] point, int numCir, double[] deta_t, int num1, ref double[] coordinates, out int numInterpPoints, ref double length, ref double time, double[] v_a, double[] w_alpha, int num2, ref double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, out double[] pointTimeSet, out double[] pointDisSet);
+        static extern int GetCircle(int numPoint, double[] point, int numCir, double[] deta_t, int num1, double[] coordinates, out int numInterpPoints, ref double length, ref double time, double[] v_a, double[] w_alpha, int num2, double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, double[] pointTimeSet, double[] pointDisSet);
 
         [System.Runtime.InteropServices.DllImport("Trajectory_Planning.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        static extern int GetHelix(int numPoint, double[] point, double[] center, int numCir, int rotationDirection, double[] deta_t, int num1, ref double[] coordinates, out int numInterpPoints, double[] v_a, double[] w_alpha, ref double length, ref double time, int num2, ref double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, out double[] pointTimeSet, out double[] pointDisSet);
+        static extern int GetHelix(int numPoint, double[] point, double[] center, int numCir, int rotationDirection, double[] deta_t, int num1, double[] coordinates, out int numInterpPoints, double[] v_a, double[] w_alpha, ref double length, ref double time, int num2, double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, double[] pointTimeSet, double[] pointDisSet);
 
         [System.Runtime.InteropServices.DllImport("Trajectory_Planning.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        static extern int GetEvolvent(int numPoint, double[] point, double[] center, int numCir, double[] deta_t, int num1, ref double[] coordinates, out int numInterpPoints, ref double length, ref double time, int rotationDirection, double[] v_a, double[] w_alpha, int num2, ref double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, out double[] pointTimeSet, out double[] pointDisSet);
+        static extern int GetEvolvent(int numPoint, double[] point, double[] center, int numCir, double[] deta_t, int num1, double[] coordinates, out int numInterpPoints, ref double length, ref double time, int rotationDirection, double[] v_a, double[] w_alpha, int num2, double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, double[] pointTimeSet, double[] pointDisSet);
 
         [System.Runtime.InteropServices.DllImport("Trajectory_Planning.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        static extern int GetSpline(int numPoint, double[] point, int numDivisions, double deta_deg, int num1, ref double[] coordinates, out int numInterpPoints, ref double length, ref double time, double[] v_a, double[] w_alpha, int num2, ref double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, out double[] pointTimeSet, out double[] pointDisSet);
+        static extern int GetSpline(int numPoint, double[] point, int numDivisions, double deta_deg, int num1, double[] coordinates, out int numInterpPoints, ref double length, ref double time, double[] v_a, double[] w_alpha, int num2, double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, double[] pointTimeSet, double[] pointDisSet);
 
         [System.Runtime.InteropServices.DllImport("TrajectoryPlanning.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         static extern int GetFittingCircle(int numPoint, double[] point, int numCir, double[] deta_t, int num1, double[] coordinates, ref int numInterpPoints, ref double length, ref double time, double[] v_a, double[] w_alpha, int num2, double[] dis_v_time, int numTime, int numDis, double[] timeSet, double[] disSet, double[] pointTimeSet, double[] pointDisSet, int station_ID, double[] motionData);
@@ -42,8 +42,10 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
 
             double[] pointTimeSet = new double[10 * Input.numTime];
             double[] pointDisSet = new double[10 * Input.numDis];
+            Output.coordinates = new double[6 * Input.num1];
+            Output.dis_v_time = new double[3 * Input.num2];
 
-            if (TrajectoryPlanningByCPP.GetStraightLine(Input.numPoint, Input.point, deta_t, Input.num1, ref Output.coordinates, out Output.numInterpPoints, v_a, w_alpha, ref Output.length, ref Output.time, Input.num2, ref Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, out pointTimeSet, out pointDisSet) == 1)
+            if (TrajectoryPlanningByCPP.GetStraightLine(Input.numPoint, Input.point, deta_t, Input.num1, Output.coordinates, out Output.numInterpPoints, v_a, w_alpha, ref Output.length, ref Output.time, Input.num2, Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, pointTimeSet, pointDisSet) == 1)
             {
                 for (int i = 0; i < Input.numTime; i++)
                 {
@@ -108,8 +110,10 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
 
             double[] pointTimeSet = new double[10 * Input.numTime];
             double[] pointDisSet = new double[10 * Input.numDis];
+            Output.coordinates = new double[6 * Input.num1];
+            Output.dis_v_time = new double[3 * Input.num2];
 
-            if (TrajectoryPlanningByCPP.GetCircle(Input.numPoint, Input.point, Input.numCir, deta_t, Input.num1, ref Output.coordinates, out Output.numInterpPoints, ref Output.length, ref Output.time, v_a, w_alpha, Input.num2, ref Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, out pointTimeSet, out pointDisSet) == 1)
+            if (TrajectoryPlanningByCPP.GetCircle(Input.numPoint, Input.point, Input.numCir, deta_t, Input.num1, Output.coordinates, out Output.numInterpPoints, ref Output.length, ref Output.time, v_a, w_alpha, Input.num2, Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, pointTimeSet, pointDisSet) == 1)
             {
                 for (int i = 0; i < Input.numTime; i++)
                 {
@@ -175,8 +179,10 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
 
             double[] pointTimeSet = new double[10 * Input.numTime];
             double[] pointDisSet = new double[10 * Input.numDis];
+            Output.coordinates = new double[6 * Input.num1];
+            Output.dis_v_time = new double[3 * Input.num2];
 
-            if (TrajectoryPlanningByCPP.GetHelix(Input.numPoint, Input.point, Input.center, Input.numCir, Input.rotationDirection, deta_t, Input.num1, ref Output.coordinates, out Output.numInterpPoints, v_a, w_alpha, ref Output.length, ref Output.time, Input.num2, ref Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, out pointTimeSet, out pointDisSet) == 1)
+            if (TrajectoryPlanningByCPP.GetHelix(Input.numPoint, Input.point, Input.center, Input.numCir, Input.rotationDirection, deta_t, Input.num1, Output.coordinates, out Output.numInterpPoints, v_a, w_alpha, ref Output.length, ref Output.time, Input.num2, Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, pointTimeSet, pointDisSet) == 1)
             {
                 for (int i = 0; i < Input.numTime; i++)
                 {
@@ -242,8 +248,10 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
 
             double[] pointTimeSet = new double[10 * Input.numTime];
             double[] pointDisSet = new double[10 * Input.numDis];
+            Output.coordinates = new double[6 * Input.num1];
+            Output.dis_v_time = new double[3 * Input.num2];
 
-            if (TrajectoryPlanningByCPP.GetEvolvent(Input.numPoint, Input.point, Input.center, Input.numCir, deta_t, Input.num1, ref Output.coordinates, out Output.numInterpPoints, ref Output.length, ref Output.time, Input.rotationDirection, v_a, w_alpha, Input.num2, ref Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, out pointTimeSet, out pointDisSet) == 1)
+            if (TrajectoryPlanningByCPP.GetEvolvent(Input.numPoint, Input.point, Input.center, Input.numCir, deta_t, Input.num1, Output.coordinates, out Output.numInterpPoints, ref Output.length, ref Output.time, Input.rotationDirection, v_a, w_alpha, Input.num2, Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, pointTimeSet, pointDisSet) == 1)
             {
                 for (int i = 0; i < Input.numTime; i++)
                 {
@@ -307,8 +315,10 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
 
             double[] pointTimeSet = new double[10 * Input.numTime];
             double[] pointDisSet = new double[10 * Input.numDis];
+            Output.coordinates = new double[6 * Input.num1];
+            Output.dis_v_time = new double[3 * Input.num2];
 
-            if (TrajectoryPlanningByCPP.GetSpline(Input.numPoint, Input.point, Input.numDivisions, Input.deta_deg, Input.num1, ref Output.coordinates, out Output.numInterpPoints, ref Output.length, ref Output.time, v_a, w_alpha, Input.num2, ref Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, out pointTimeSet, out pointDisSet) == 1)
+            if (TrajectoryPlanningByCPP.GetSpline(Input.numPoint, Input.point, Input.numDivisions, Input.deta_deg, Input.num1, Output.coordinates, out Output.numInterpPoints, ref Output.length, ref Output.time, v_a, w_alpha, Input.num2, Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, pointTimeSet, pointDisSet) == 1)
             {
                 for (int i = 0; i < Input.numTime; i++)
                 {
@@ -374,6 +384,8 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
 
             double[] pointTimeSet = new double[10 * Input.numTime];
             double[] pointDisSet = new double[10 * Input.numDis];
+            Output.coordinates = new double[6 * Input.num1];
+            Output.dis_v_time = new double[3 * Input.num2];
 
             if (TrajectoryPlanningByCPP.GetFittingCircle(Input.numPoint, Input.point, Input.numCir, deta_t, Input.num1, Output.coordinates, ref Output.numInterpPoints, ref Output.length, ref Output.time, v_a, w_alpha, Input.num2, Output.dis_v_time, Input.numTime, Input.numDis, Input.timeSet, Input.disSet, pointTimeSet, pointDisSet, Input.stationID, Output.motionData) == 1)
             {
