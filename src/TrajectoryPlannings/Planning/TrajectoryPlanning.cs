@@ -354,7 +354,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             R = R / numOfPoints;
             var e1 = VectorBuilder.DenseOfArray(new double[3] { 1.0, 0.0, 0.0 });
             N_Vector = N_Vector.Normalize(2.0);
-            e1 = Cross(N_Vector, e1, 3);
+            e1 = Cross(N_Vector, e1, 3).Normalize(2.0);
             var e2 = Cross(N_Vector, e1, 3);
             e2 = e2.Normalize(2.0);
             normalVector = new double[3] { N_Vector[0], N_Vector[1], N_Vector[2] };
@@ -587,6 +587,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         }
                         else
                         {
+                            disVelTime[0].dis = theLast.dis;
                             disVelTime[0].vel = velAndacc[0];
                             disVelTime[0].time = theLast.time + 0.01;
                         }
@@ -642,6 +643,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         }
                         else
                         {
+                            disVelTime[0].dis = theLast.dis;
                             disVelTime[0].vel = velAndacc[0];
                             disVelTime[0].time = theLast.time + 0.1;
                         }
@@ -689,7 +691,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 dVTparam.Modify(index, degree / 180.0 * PI);
                 return 0;
             }
-            GetDisVelTime(ref disVelTtime,theLast, v_a, dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd);
+            GetDisVelTime(ref disVelTtime,theLast, v_a, dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd - dVTparam.indexOfStart);
             dVTparam = new GetDVTpara(dVTparam.indexOfEnd, dVTparam.indexOfEnd + 1, 0);
             for (int i = 0; i < index; i++)
             {
@@ -978,6 +980,10 @@ namespace Garretor.Motion.TrajectoryPlannings
                         coordinates[i] = pointStart;
                     }
                 }
+                else
+                {
+                    coordinates = new XYZABC[1] { pointStart };
+                }
                 return -4;
             }
             degree = Math.Acos(DC) / PI * 180;
@@ -1168,7 +1174,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         break;
                     }
                 default:
-                    output1 = GetCardinalSplineCurve(points, deta, tempOut, ref numOfInterPoints, tension);
+                    output1 = GetCardinalSplineCurve(points.Take(numOfPoints).ToArray(), deta, tempOut, ref numOfInterPoints, tension);
                     break;
             }
             if (output1 == 1)
@@ -1470,12 +1476,12 @@ namespace Garretor.Motion.TrajectoryPlannings
             double radius = A_C.Norm(2);
             double ACangle = Math.Acos((A_C * B_C) / (A_C.Norm(2) * B_C.Norm(2)));
             double ABangle = Math.Acos(radius / B_C.Norm(2));
-            if ((rotationDirection < 0) && CrossAC_BC[2] < 0)
+            if ((rotationDirection == RotationDirection.CounterClockwise) && CrossAC_BC[2] < 0)
             {
                 ACangle = 2 * PI - ACangle;
                 N_C_BC = N_C_BC * (-1.0);
             }
-            else if (rotationDirection > 0)
+            else if (rotationDirection == RotationDirection.Clockwise)
             {
                 if (CrossAC_BC[2] < 0)
                 {
@@ -1490,7 +1496,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             var AC_N = Cross(A_C, N_C_BC, 3);
             var A_C_uni = A_C / A_C.Norm(2);
             var AC_N_uni = AC_N / AC_N.Norm(2);
-            if (rotationDirection < 0)
+            if (rotationDirection == RotationDirection.CounterClockwise)
                 AC_N_uni = -AC_N_uni;
             var N_N_uni = N_C_BC / N_C_BC.Norm(2);
             var NewCoodinateSystem = MatrixBuilder.DenseOfColumnVectors(new Vector<double>[3] { A_C_uni, AC_N_uni, N_N_uni });
@@ -1529,9 +1535,8 @@ namespace Garretor.Motion.TrajectoryPlannings
                 double radiuss = B_C.Norm(2);
                 B_C = B_C.Normalize(2);
                 E_C = E_C.Normalize(2);
-                var F = radiuss * Math.Cos(1) * B_C + radiuss * Math.Sin(1) * E_C;
-                var G = radiuss * Math.Cos(2) * B_C + radiuss * Math.Sin(2) * E_C;
-                deta = deta * radiuss;
+                var F = radiuss * Math.Cos(1) * B_C + radiuss * Math.Sin(1) * E_C + C;
+                var G = radiuss * Math.Cos(2) * B_C + radiuss * Math.Sin(2) * E_C + C;
                 int numTmp = (int)Math.Floor((2 * numOfTurns * PI * radiuss / deta));
                 List<XYZ> pointsTmp = new List<XYZ>();
                 GetCircleCurve(new XYZ[3] { new XYZ(B[0], B[1], B[2]), new XYZ(F[0], F[1], F[2]), new XYZ(G[0], G[1], G[2]) },
@@ -1603,8 +1608,8 @@ namespace Garretor.Motion.TrajectoryPlannings
                 theta_fai = stepDis * 2 * Math.PI;
                 theta_h = heightDiff * 2 * Math.PI;
                 theta_Min = 0;
-                theta_Max = theta + 2 * Math.PI * (numOfTurns - 1);
-                length = GetLengthOfArchimedesHelix(theta_fai, theta_h, theta + 2 * Math.PI * (numOfTurns - 1));
+                theta_Max = theta;
+                length = GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Max) - GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Min);
             }
             else
             {// 非封闭曲线，求半径，距离，高度差
@@ -1637,7 +1642,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                     w = w * (-1.0);
                 }
                 stepDis = (radiusTMP - radius) / tmp_theta;
-                heightDiff = (((TheoreticalPoint - C).Norm(2)) - ((pointOnPingMian - C).Norm(2))) / tmp_theta;
+                heightDiff = (((TheoreticalPoint - C) * N_C) - ((pointOnPingMian - C) * N_C)) / tmp_theta;
                 theta_Min = radius / stepDis;
                 theta_Max = theta_Min + tmp_theta + 2 * Math.PI * (numOfTurns - 1);
                 theta_fai = stepDis * 2 * Math.PI;
@@ -1651,6 +1656,12 @@ namespace Garretor.Motion.TrajectoryPlannings
                     theta_Max = tmp_theta_left;
                 }
                 length = GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Max) - GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Min);
+                // 起止半径相同（圆柱螺旋线），弧长与极角成正比
+                if (stepDis == 0)
+                {
+                    theta_Min = 0;
+                    length = Math.Sqrt(radius * radius + heightDiff * heightDiff) * (tmp_theta + 2 * Math.PI * (numOfTurns - 1));
+                }
             }
             // 新坐标系下新矩阵
             newCoodinateSystem = MatrixBuilder.DenseOfColumnVectors(new Vector<double>[3] { u, w, N_N_re });
@@ -1666,7 +1677,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             {
                 tmpTheta = deta * i + GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Min);
                 Func<double, double, double, double> func = GetLengthOfArchimedesHelix;
-                tmpItera = DichotomySolveHelix(theta_Min, theta_Max, tmpTheta, 1e-5, theta_fai, theta_h, func);
+                tmpItera = stepDis == 0 ? deta * i / Math.Sqrt(radius * radius + heightDiff * heightDiff) : DichotomySolveHelix(theta_Min, theta_Max, tmpTheta, 1e-5, theta_fai, theta_h, func);
                 a3 = tmpItera - theta_Min;
                 P[0] = (radius + stepDis * a3) * Math.Cos(a3);
                 P[1] = (radius + stepDis * a3) * Math.Sin(a3);
@@ -1875,7 +1886,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         {
                             dVTparam.indexOfEnd = dVTparam.indexOfEnd - 1;
                         }
-                        for (int index = dVTparam.indexOfStart + 1; index < dVTparam.indexOfEnd; index++)
+                        for (int index = 1; index < dVTparam.indexOfEnd - dVTparam.indexOfStart; index++)
                         {
                             outputDVTTmp[index].dis = outputDVTTmp[index - 1].dis;
                         }
@@ -1907,11 +1918,11 @@ namespace Garretor.Motion.TrajectoryPlannings
             outputDVT.numInterpPoints = numOfFiveAxisPoints[0] + 1;
             if (flags)
             {
-                GetDisVelTime(ref outputDVTTmp, outputDVTList.Last(), input.angVelParam.ToArray(), dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd);
+                GetDisVelTime(ref outputDVTTmp, outputDVTList.Last(), input.angVelParam.ToArray(), dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd - dVTparam.indexOfStart);
             }
             else
             {
-                dVTparam.lengthBetweenPoints.Add(LengthBetween2Points(outputDVT.coordinates[outputDVT.numInterpPoints - 1], outputDVT.coordinates[outputDVT.numInterpPoints - 2]));
+                dVTparam.lengthBetweenPoints.Add(Math.Sqrt(LengthBetween2Points(outputDVT.coordinates[outputDVT.numInterpPoints - 1], outputDVT.coordinates[outputDVT.numInterpPoints - 2])));
                 dVTparam.Modify(1, dVTparam.lengthBetweenPoints.Last());
                 GetDisVelTime(ref outputDVTTmp, outputDVTList.Last(), input.velParam.ToArray(), dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd-dVTparam.indexOfStart);
             }
