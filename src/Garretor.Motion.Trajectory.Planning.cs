@@ -549,7 +549,7 @@ namespace Garretor.Motion.TrajectoryPlanningsCPP
         {
             get
             {
-                return (int)point.Length / 6;
+                return point.Length / 6;
             }
         }
     }

@@ -281,7 +281,7 @@ namespace Garretor.Motion.TrajectoryPlannings
         public extern static int PosAngToAxis5(int stationID, int size, double[] posAng, int sizeOfAxis5, double[] axis5);
         #endregion
 
-        private static readonly double PI = 3.141592653589793;
+        private static readonly double PI = Math.PI;
         private static readonly MathNet.Numerics.LinearAlgebra.VectorBuilder<double> VectorBuilder = MathNet.Numerics.LinearAlgebra.Vector<double>.Build;
         private static readonly MathNet.Numerics.LinearAlgebra.MatrixBuilder<double> MatrixBuilder = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build;
         #region 子函数
@@ -293,7 +293,7 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <returns>拟合圆心坐标、半径</returns>
         private static double[] Fitting(Matrix<double> M, int numOfPoints, ref double[] normalVector)
         {
-            DenseVector I_Vector = (DenseVector)VectorBuilder.Dense(numOfPoints, x => 1.0);
+            Vector<double> I_Vector = VectorBuilder.Dense(numOfPoints, x => 1.0);
             Matrix<double> M_T_M = M.Transpose() * M;
             if (M_T_M.Determinant() == 0)
                 return null;
