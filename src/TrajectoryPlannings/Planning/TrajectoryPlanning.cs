@@ -500,18 +500,9 @@ namespace Garretor.Motion.TrajectoryPlannings
         {
 
             List<XYZABC> output_seq = new List<XYZABC>();
-            int num = points.Length;
             for (int p_index = 0; p_index < points.Length; p_index++)
             {
-                XYZABC point = points[p_index];
-                if (p_index == 0)
-                {
-                    output_seq.Add(point);
-                }
-                else
-                {
-                    output_seq.Add(point);
-                }
+                output_seq.Add(points[p_index]);
                 if (p_index < points.Length - 1)
                 {
                     if ((points[p_index].B == 0 && points[p_index + 1].B != 0) && (points[p_index].C - points[p_index + 1].C != 0))
@@ -519,25 +510,16 @@ namespace Garretor.Motion.TrajectoryPlannings
                         var tmp = points[p_index];
                         tmp.C = points[p_index + 1].C;
                         output_seq.Add(tmp);
-                        num = num + 1;
                     }
                     else if ((points[p_index].B != 0 && points[p_index + 1].B == 0) && (points[p_index].C - points[p_index + 1].C != 0))
                     {
                         var tmp = points[p_index + 1];
                         tmp.C = points[p_index].C;
                         output_seq.Add(tmp);
-                        num = num + 1;
                     }
                 }
             }
-            XYZABC[] output = new XYZABC[num];
-            int xx = 0;
-            foreach (XYZABC p in output_seq)
-            {
-                output[xx] = p;
-                xx++;
-            }
-            return output;
+            return output_seq.ToArray();
         }
 
         private static double LengthBetween2Points(XYZABC p1, XYZABC p2)
@@ -562,8 +544,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             double t0 = 0, t1 = 0, t = 0,
                    s0 = 0, s1 = 0, s = 0;
             double sumLength = 0;
-            double X = 0;
-            X = Math.Sqrt((2 * velAndacc[3] * velAndacc[4] * length + velAndacc[3] * Math.Pow(velAndacc[2], 2) + velAndacc[4] * Math.Pow(velAndacc[0], 2)) / (velAndacc[3] + velAndacc[4]));
+            double X = Math.Sqrt((2 * velAndacc[3] * velAndacc[4] * length + velAndacc[3] * Math.Pow(velAndacc[2], 2) + velAndacc[4] * Math.Pow(velAndacc[0], 2)) / (velAndacc[3] + velAndacc[4]));
             if (X <= 0)
                 return -1;//速度参数设定错误
             if (X > velAndacc[1])
@@ -1214,8 +1195,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 return -1;
             for (int i = 0; i < numOfPoints; i++)
             {
-                if (i <= numOfPoints - 1)
-                    keyPoints[i] = points[i];
+                keyPoints[i] = points[i];
             }
             if (curveType != CurveType.CircleFitting)
                 keyPoints[numOfPoints] = center;
@@ -1338,8 +1318,7 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <param name="numOfTurns">圈数</param>
         private static int GetCircleCurve(XYZ[] points, int numOfPoints, double deta, List<XYZ> output, ref int numOfInterPoints, int numOfTurns,int isFull=0)
         {
-            XYZ temp;
-            temp = new XYZ();
+            XYZ temp = new XYZ();
             var A = VectorBuilder.DenseOfArray(new double[3] { points[0].X, points[0].Y, points[0].Z });
             var B = VectorBuilder.DenseOfArray(new double[3] { points[1].X, points[1].Y, points[1].Z });
             var C = VectorBuilder.DenseOfArray(new double[3] { points[2].X, points[2].Y, points[2].Z });
@@ -1428,8 +1407,7 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <param name="numOfInterPoints">(输出)插值点个数</param>
         private static int GetStraightLineCurve(XYZ[] points, double deta, List<XYZ> output, ref int numOfInterPoints)
         {
-            XYZ temp;
-            temp = new XYZ();
+            XYZ temp = new XYZ();
             var A = VectorBuilder.DenseOfArray(new double[3] { points[0].X, points[0].Y, points[0].Z });
             var AB = VectorBuilder.DenseOfArray(new double[3] { points[1].X, points[1].Y, points[1].Z }) - A;
             if (AB.Norm(2) == 0)
@@ -1507,21 +1485,15 @@ namespace Garretor.Motion.TrajectoryPlannings
             numOfInterPoints = numOfInterPoints + 1;
             double args = 0;
             double x = 0;
-            double[] p2 = new double[3];
             for (int i = 1; i <= numOfInterPoints - 1; i++)
             {
                 x = i * deta;
-                Func<double, double, double> func = LengthOfEvolvent;
-                args = DichotomySolveEvolvent(0.0, theta_Max, x, 1e-5, radius, func);
+                args = DichotomySolveEvolvent(0.0, theta_Max, x, 1e-5, radius, LengthOfEvolvent);
                 p[0] = radius * (Math.Cos(args) + args * Math.Sin(args));
                 p[1] = radius * (Math.Sin(args) - args * Math.Cos(args));
                 p[2] = 0;
                 t = NewCoodinateSystem * p + C;
-                for (int j = 0; j <= 2; j++)
-                {
-                    p2[j] = t[j];
-                }
-                output.Add(new XYZ(p2));
+                output.Add(new XYZ(t.ToArray()));
             }
             if (isClose)
             {
@@ -1676,8 +1648,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             for (int i = 0; i <= numOfInterPoints - 1; i++)
             {
                 tmpTheta = deta * i + GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Min);
-                Func<double, double, double, double> func = GetLengthOfArchimedesHelix;
-                tmpItera = stepDis == 0 ? deta * i / Math.Sqrt(radius * radius + heightDiff * heightDiff) : DichotomySolveHelix(theta_Min, theta_Max, tmpTheta, 1e-5, theta_fai, theta_h, func);
+                tmpItera = stepDis == 0 ? deta * i / Math.Sqrt(radius * radius + heightDiff * heightDiff) : DichotomySolveHelix(theta_Min, theta_Max, tmpTheta, 1e-5, theta_fai, theta_h, GetLengthOfArchimedesHelix);
                 a3 = tmpItera - theta_Min;
                 P[0] = (radius + stepDis * a3) * Math.Cos(a3);
                 P[1] = (radius + stepDis * a3) * Math.Sin(a3);
@@ -1930,13 +1901,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             {
                 outputDVTList.Add(hh);
             }
-            outputDVT.disVelTime = new DisVelTime[outputDVTList.Count];
-            int iiii = 0;
-            foreach (var Item in outputDVTList)
-            {
-                outputDVT.disVelTime[iiii] = Item;
-                iiii++;
-            }
+            outputDVT.disVelTime = outputDVTList.ToArray();
             motionData = new XYZABC[outputDVT.numInterpPoints];
             outputDVT.PointTimeSet = new TimeOrDisSetOfOutput[input.numTime];
             outputDVT.PointDisSet = new TimeOrDisSetOfOutput[input.numDis];
