@@ -329,17 +329,17 @@ namespace Garretor.Motion.TrajectoryPlannings
                 RightMatrix[i, 3] = N_Vector[i];
             }
             RightMatrix[3, 3] = 0;
-            Vector<Double> P_Vertor = VectorBuilder.Dense(4, x => 1.0);
-            Vector<Double> tmp_Vertor = Di_Matrix.Transpose() * Fi_Vector;
+            Vector<Double> P_Vector = VectorBuilder.Dense(4, x => 1.0);
+            Vector<Double> tmp_Vector = Di_Matrix.Transpose() * Fi_Vector;
             for (int i = 0; i < 3; i++)
             {
-                P_Vertor[i] = tmp_Vertor[i];
+                P_Vector[i] = tmp_Vector[i];
             }
-            tmp_Vertor = RightMatrix.Inverse() * P_Vertor;
+            tmp_Vector = RightMatrix.Inverse() * P_Vector;
             Vector<Double> a = VectorBuilder.Dense(3);
             for (int i = 0; i < 3; i++)
             {
-                a[i] = tmp_Vertor[i];
+                a[i] = tmp_Vector[i];
             }
             double R = 0;
             for (int i = 0; i < numOfPoints; i++)
@@ -661,9 +661,9 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <summary>
         /// 5轴规划空间中最小旋转几何计算，（扇面旋转（旋转面））.-->
         /// </summary>
-        private static int RtcpDVT(double degree, int index, bool isDoneRtcp, bool isSatrt, ref GetDVTpara dVTparam, double deta_deg, ref DisVelTime[] disVelTtime, DisVelTime theLast,double[] v_a)
+        private static int RtcpDVT(double degree, int index, bool isDoneRtcp, bool isStart, ref GetDVTpara dVTparam, double deta_deg, ref DisVelTime[] disVelTime, DisVelTime theLast,double[] v_a)
         {
-            if (isDoneRtcp | isSatrt)
+            if (isDoneRtcp | isStart)
             {
                 for (int i = 0; i < index; i++)
                 {
@@ -672,7 +672,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 dVTparam.Modify(index, degree / 180.0 * PI);
                 return 0;
             }
-            GetDisVelTime(ref disVelTtime,theLast, v_a, dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd - dVTparam.indexOfStart);
+            GetDisVelTime(ref disVelTime,theLast, v_a, dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd - dVTparam.indexOfStart);
             dVTparam = new GetDVTpara(dVTparam.indexOfEnd, dVTparam.indexOfEnd + 1, 0);
             for (int i = 0; i < index; i++)
             {
@@ -708,10 +708,10 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <param name="timeSet">时间时序集</param>
         /// <param name="disVelTime">路径规划输出参数</param>
         /// <param name="numOfInterpPoints">路径规划输出参数</param>
-        /// <param name="coordindtes"></param>
+        /// <param name="coordinates"></param>
         /// <param name="controlPoints"></param>
         /// <returns></returns>
-        private static int ControlByTime(int num, double[] timeSet, DisVelTime[] disVelTime, List<XYZABC> coordindtes, int numOfInterpPoints, ref TimeOrDisSetOfOutput[] controlPoints)
+        private static int ControlByTime(int num, double[] timeSet, DisVelTime[] disVelTime, List<XYZABC> coordinates, int numOfInterpPoints, ref TimeOrDisSetOfOutput[] controlPoints)
         {
             for (int i = 0; i < num; i++)
             {
@@ -736,11 +736,11 @@ namespace Garretor.Motion.TrajectoryPlannings
                 }
                 if (flag == false)
                 {
-                    controlPoints[i] = new TimeOrDisSetOfOutput((coordindtes[left] + ((timeSet[i] - disVelTime[left].time) / (disVelTime[right].time - disVelTime[left].time) * (coordindtes[right] - coordindtes[left]))));
+                    controlPoints[i] = new TimeOrDisSetOfOutput((coordinates[left] + ((timeSet[i] - disVelTime[left].time) / (disVelTime[right].time - disVelTime[left].time) * (coordinates[right] - coordinates[left]))));
                 }
                 else
                 {
-                    controlPoints[i] = new TimeOrDisSetOfOutput(coordindtes[mid]);
+                    controlPoints[i] = new TimeOrDisSetOfOutput(coordinates[mid]);
                 }
                 controlPoints[i].seqNumLeft = left + 1; controlPoints[i].disLeft = ((timeSet[i] - disVelTime[left].time) / (disVelTime[right].time - disVelTime[left].time)) *
                                                                                         (disVelTime[right].dis - disVelTime[left].dis);
@@ -755,11 +755,11 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <param name="num">获取点的个数</param>
         /// <param name="disSet">长度时序集</param>
         /// <param name="disVelTime"></param>
-        /// <param name="coordindtes"></param>
+        /// <param name="coordinates"></param>
         /// <param name="numOfInterpPoints"></param>
         /// <param name="controlPoints"></param>
         /// <returns></returns>
-        private static int ControlByDis(int num, double[] disSet, DisVelTime[] disVelTime, List<XYZABC> coordindtes, int numOfInterpPoints, ref TimeOrDisSetOfOutput[] controlPoints)
+        private static int ControlByDis(int num, double[] disSet, DisVelTime[] disVelTime, List<XYZABC> coordinates, int numOfInterpPoints, ref TimeOrDisSetOfOutput[] controlPoints)
         {
             for (int i = 0; i < num; i++)
             {
@@ -784,11 +784,11 @@ namespace Garretor.Motion.TrajectoryPlannings
                 }
                 if (flag == false)
                 {
-                    controlPoints[i] = new TimeOrDisSetOfOutput((coordindtes[left] + ((disSet[i] - disVelTime[left].dis) / (disVelTime[right].dis - disVelTime[left].dis) * (coordindtes[right] - coordindtes[left]))));
+                    controlPoints[i] = new TimeOrDisSetOfOutput((coordinates[left] + ((disSet[i] - disVelTime[left].dis) / (disVelTime[right].dis - disVelTime[left].dis) * (coordinates[right] - coordinates[left]))));
                 }
                 else
                 {
-                    controlPoints[i] = new TimeOrDisSetOfOutput(coordindtes[mid]);
+                    controlPoints[i] = new TimeOrDisSetOfOutput(coordinates[mid]);
                 }
                 controlPoints[i].seqNumLeft = left + 1; controlPoints[i].disLeft = disSet[i] - disVelTime[left].dis;
                 controlPoints[i].seqNumRight = right + 1; controlPoints[i].disRight = disVelTime[right].dis - disSet[i];
@@ -812,8 +812,8 @@ namespace Garretor.Motion.TrajectoryPlannings
                                                    new double[3] {dir2[0] * dir2[1] * (1 - Math.Cos(theta)) + dir2[2] * Math.Sin(theta), dir2[1] * dir2[1] * (1 - Math.Cos(theta)) + Math.Cos(theta), dir2[2]*dir2[1] * (1 - Math.Cos(theta)) - dir2[0] * Math.Sin(theta)},
                                                    new double[3] {dir2[0] * dir2[2] * (1 - Math.Cos(theta)) - dir2[1] * Math.Sin(theta), dir2[1] * dir2[2] * (1 - Math.Cos(theta)) + dir2[0] * Math.Sin(theta), dir2[2]*dir2[2] * (1 - Math.Cos(theta)) + Math.Cos(theta)}};
             var D_Vector = MatrixBuilder.DenseOfRowArrays(rotationMatrix);
-            var tmp_Vertor = D_Vector * dirVector;
-            return new double[] { tmp_Vertor[0], tmp_Vertor[1], tmp_Vertor[2] };
+            var tmp_Vector = D_Vector * dirVector;
+            return new double[] { tmp_Vector[0], tmp_Vector[1], tmp_Vector[2] };
         }
         /// <summary>
         ///  欧拉变换->转角pose
@@ -1241,7 +1241,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 if (i == 0)
                 {
                     double[,] controlPoints = new double[4, 3] { { points[0].X, points[0].Y, points[0].Z }, { points[0].X, points[0].Y, points[0].Z }, { points[1].X, points[1].Y, points[1].Z }, { points[2].X, points[2].Y, points[2].Z } };
-                    int num = (int)Math.Floor(CardinalSplineGuassLengendre(0.0, 1.0, controlPoints, tension) / deta);
+                    int num = (int)Math.Floor(CardinalSplineGaussLegendre(0.0, 1.0, controlPoints, tension) / deta);
                     int temp_numOfInterPoints = 0;
                     XYZ[] tempOut = new XYZ[num];
                     for (int j = 0; j < num; j++)
@@ -1263,7 +1263,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 if (i == points.Length - 2)
                 {
                     double[,] controlPoints = new double[4, 3] { { points[i - 1].X, points[i - 1].Y, points[i - 1].Z }, { points[i].X, points[i].Y, points[i].Z }, { points[i + 1].X, points[i + 1].Y, points[i + 1].Z }, { points[i + 1].X, points[i + 1].Y, points[i + 1].Z } };
-                    int num = (int)Math.Floor(CardinalSplineGuassLengendre(0.0, 1.0, controlPoints, tension) / deta);
+                    int num = (int)Math.Floor(CardinalSplineGaussLegendre(0.0, 1.0, controlPoints, tension) / deta);
                     int temp_numOfInterPoints = 0;
                     XYZ[] tempOut = new XYZ[num];
                     for (int j = 0; j < num; j++)
@@ -1285,7 +1285,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 else
                 {
                     double[,] controlPoints = new double[4, 3] { { points[i - 1].X, points[i - 1].Y, points[i - 1].Z }, { points[i].X, points[i].Y, points[i].Z }, { points[i + 1].X, points[i + 1].Y, points[i + 1].Z }, { points[i + 2].X, points[i + 2].Y, points[i + 2].Z } };
-                    int num = (int)Math.Floor(CardinalSplineGuassLengendre(0.0, 1.0, controlPoints, tension) / deta);
+                    int num = (int)Math.Floor(CardinalSplineGaussLegendre(0.0, 1.0, controlPoints, tension) / deta);
                     int temp_numOfInterPoints = 0;
                     XYZ[] tempOut = new XYZ[num];
                     for (int j = 0; j < num; j++)
@@ -1477,7 +1477,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             if (rotationDirection == RotationDirection.CounterClockwise)
                 AC_N_uni = -AC_N_uni;
             var N_N_uni = N_C_BC / N_C_BC.Norm(2);
-            var NewCoodinateSystem = MatrixBuilder.DenseOfColumnVectors(new Vector<double>[3] { A_C_uni, AC_N_uni, N_N_uni });
+            var newCoordinateSystem = MatrixBuilder.DenseOfColumnVectors(new Vector<double>[3] { A_C_uni, AC_N_uni, N_N_uni });
             numOfInterPoints = (int)Math.Floor(LengthOfEvolvent(theta_Max, radius) / deta);
             var p = VectorBuilder.Dense(new double[3] { 0, 0, 0 });
             var t = VectorBuilder.Dense(new double[3] { 0, 0, 0 });
@@ -1492,7 +1492,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 p[0] = radius * (Math.Cos(args) + args * Math.Sin(args));
                 p[1] = radius * (Math.Sin(args) - args * Math.Cos(args));
                 p[2] = 0;
-                t = NewCoodinateSystem * p + C;
+                t = newCoordinateSystem * p + C;
                 output.Add(new XYZ(t.ToArray()));
             }
             if (isClose)
@@ -1559,7 +1559,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             Vector<double> w = VectorBuilder.Dense(3);
             Vector<double> N_N_re = VectorBuilder.Dense(3);
             bool isCircle = A[0] - C[0] == 0 && A[1] - C[1] == 0 && A[2] - C[2] == 0;
-            Matrix<double> newCoodinateSystem = MatrixBuilder.Dense(3, 3);
+            Matrix<double> newCoordinateSystem = MatrixBuilder.Dense(3, 3);
             // 封闭曲线无需确定中心，起点即中心
             if (isCircle)
             {
@@ -1571,11 +1571,11 @@ namespace Garretor.Motion.TrajectoryPlannings
                 stepDis = Math.Sqrt((Math.Pow(AB[0], 2) + Math.Pow(AB[1], 2)) / Math.Pow(theta, 2));
                 heightDiff = AB[2] / theta;
                 // 0-2pi的XY平面内极角
-                double angel = Math.Acos(AB[0] / Math.Sqrt(Math.Pow(AB[0], 2) + Math.Pow(AB[1], 2)));
+                double angle = Math.Acos(AB[0] / Math.Sqrt(Math.Pow(AB[0], 2) + Math.Pow(AB[1], 2)));
                 if (AB[1] < 0)
-                    angel = 2 * Math.PI - angel;
-                u = VectorBuilder.DenseOfArray(new double[3] { Math.Cos(angel), Math.Sin(angel), 0 });
-                w = VectorBuilder.DenseOfArray(new double[3] { -Math.Sin(angel), Math.Cos(angel), 0 });
+                    angle = 2 * Math.PI - angle;
+                u = VectorBuilder.DenseOfArray(new double[3] { Math.Cos(angle), Math.Sin(angle), 0 });
+                w = VectorBuilder.DenseOfArray(new double[3] { -Math.Sin(angle), Math.Cos(angle), 0 });
                 N_N_re = VectorBuilder.DenseOfArray(new double[3] { 0, 0, 1 });
                 theta_fai = stepDis * 2 * Math.PI;
                 theta_h = heightDiff * 2 * Math.PI;
@@ -1636,7 +1636,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 }
             }
             // 新坐标系下新矩阵
-            newCoodinateSystem = MatrixBuilder.DenseOfColumnVectors(new Vector<double>[3] { u, w, N_N_re });
+            newCoordinateSystem = MatrixBuilder.DenseOfColumnVectors(new Vector<double>[3] { u, w, N_N_re });
             // 求插补点个数
             numOfInterPoints = (int)Math.Floor(length / deta);
             var P = VectorBuilder.Dense(new double[3] { 0, 0, 0 });
@@ -1653,7 +1653,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 P[0] = (radius + stepDis * a3) * Math.Cos(a3);
                 P[1] = (radius + stepDis * a3) * Math.Sin(a3);
                 P[2] = heightDiff * a3;
-                PN = newCoodinateSystem * P + C;
+                PN = newCoordinateSystem * P + C;
                 output.Add(new XYZ(PN.ToArray()));
             }
             //根据圈数补充插补点
@@ -1714,7 +1714,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             sum = Math.Sqrt(sum);
             return sum;
         }
-        private static double CardinalSplineGuassLengendre(double left, double right, double[,] controlPoints, double tension)
+        private static double CardinalSplineGaussLegendre(double left, double right, double[,] controlPoints, double tension)
         {
             double[] w = new double[5] { 0.5688888888888888889, 0.4786286704993664680, 0.4786286704993664680, 0.2369268850561890875, 0.2369268850561890875 };
             double[] t = new double[5] { 0.0, -0.5384693101056830910, 0.5384693101056830910, -0.9061798459386639928, 0.9061798459386639928 };
@@ -1736,11 +1736,11 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <returns>牛顿迭代法的求解t解</returns>
         private static double NewtonIteration_SolveCardinalSplinePoint(double left, double right, double s, double eps, double[,] controlPoints, double tension)
         {
-            double u = s / CardinalSplineGuassLengendre(left, right, controlPoints, tension);
+            double u = s / CardinalSplineGaussLegendre(left, right, controlPoints, tension);
             for (int i = 0; i < 10000; i++)
             {
                 double pre = u;
-                u = u - (CardinalSplineGuassLengendre(left, u, controlPoints, tension) - s) / (CardinalSpline_ArcLength_IntegralFunc(u, controlPoints, tension));
+                u = u - (CardinalSplineGaussLegendre(left, u, controlPoints, tension) - s) / (CardinalSpline_ArcLength_IntegralFunc(u, controlPoints, tension));
                 if (Math.Abs(u - pre) < eps)
                     return u;
             }
@@ -1763,17 +1763,17 @@ namespace Garretor.Motion.TrajectoryPlannings
             var Point1 = VectorBuilder.DenseOfArray(input.points[0].ToArray());
             var Point2 = VectorBuilder.DenseOfArray(input.points[input.NumOfPoint - 1].ToArray());
             var Point1ToPoint2 = VectorBuilder.DenseOfArray(new double[3] { Point2[0] - Point1[0], Point2[1] - Point1[1], Point2[2] - Point1[2] });
-            double normPint1ToPoint2 = Point1ToPoint2.Norm(2);
-            if (normPint1ToPoint2 == 0)
+            double normPoint1ToPoint2 = Point1ToPoint2.Norm(2);
+            if (normPoint1ToPoint2 == 0)
             {
                 return -1;
             }
             // 线性（直线、边长细分）
             // 求插补点个数
-            int numInterpPoints = (int)Math.Floor(normPint1ToPoint2 / input.deta_len);
-            double x_ip = numInterpPoints * input.deta_len * (Point1ToPoint2[0] / normPint1ToPoint2);
-            double y_ip = numInterpPoints * input.deta_len * (Point1ToPoint2[1] / normPint1ToPoint2);
-            double z_ip = numInterpPoints * input.deta_len * (Point1ToPoint2[2] / normPint1ToPoint2);
+            int numInterpPoints = (int)Math.Floor(normPoint1ToPoint2 / input.deta_len);
+            double x_ip = numInterpPoints * input.deta_len * (Point1ToPoint2[0] / normPoint1ToPoint2);
+            double y_ip = numInterpPoints * input.deta_len * (Point1ToPoint2[1] / normPoint1ToPoint2);
+            double z_ip = numInterpPoints * input.deta_len * (Point1ToPoint2[2] / normPoint1ToPoint2);
             // 5轴
             int[] numOfFiveAxisPoints = new int[input.NumOfPoint];
             double RTCP_degree = 0;
@@ -1848,7 +1848,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         {
                             dVTparam.lengthBetweenPoints.Add(input.deta_len);
                         }
-                        dVTparam.Modify(numInterpPoints, normPint1ToPoint2);
+                        dVTparam.Modify(numInterpPoints, normPoint1ToPoint2);
                     }
                     else
                     {
@@ -1870,7 +1870,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         {
                             dVTparam.lengthBetweenPoints.Add(input.deta_len);
                         }
-                        dVTparam.Modify( numInterpPoints, normPint1ToPoint2);
+                        dVTparam.Modify( numInterpPoints, normPoint1ToPoint2);
                     }
                     flags = false;
                     numOfFiveAxisPoints[0] = numOfFiveAxisPoints[0] + numOfFiveAxisPoints[xx];
