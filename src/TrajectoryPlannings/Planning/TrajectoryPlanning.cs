@@ -661,25 +661,25 @@ namespace Garretor.Motion.TrajectoryPlannings
         /// <summary>
         /// 5轴规划空间中最小旋转几何计算，（扇面旋转（旋转面））.-->
         /// </summary>
-        private static int RtcpDVT(double degree, int index, bool isDoneRtcp, bool isStart, ref GetDVTpara dVTparam, double deta_deg, ref DisVelTime[] disVelTime, DisVelTime theLast,double[] v_a)
+        private static int RtcpDVT(double degree, int numOfPoints, bool isDoneRtcp, bool isStart, ref GetDVTpara dVTparam, double deta_deg, ref DisVelTime[] disVelTime, DisVelTime theLast,double[] v_a)
         {
             if (isDoneRtcp | isStart)
             {
-                for (int i = 0; i < index; i++)
+                for (int i = 0; i < numOfPoints; i++)
                 {
                     dVTparam.lengthBetweenPoints.Add(deta_deg / 180.0 * Math.PI);
                 }
-                dVTparam.Modify(index, degree / 180.0 * PI);
+                dVTparam.Modify(numOfPoints, degree / 180.0 * PI);
                 return 0;
             }
             GetDisVelTime(ref disVelTime,theLast, v_a, dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd - dVTparam.indexOfStart);
             dVTparam = new GetDVTpara(dVTparam.indexOfEnd, dVTparam.indexOfEnd + 1, 0);
-            for (int i = 0; i < index; i++)
+            for (int i = 0; i < numOfPoints; i++)
             {
                 dVTparam.lengthBetweenPoints.Add(deta_deg / 180.0 * Math.PI);
             }
             degree = degree / 180.0 * PI;
-            dVTparam.Modify(index-1,degree);
+            dVTparam.Modify(numOfPoints-1,degree);
             return 1;
         }
 
@@ -694,10 +694,10 @@ namespace Garretor.Motion.TrajectoryPlannings
         {
             for (int i = 0; i < numInterpPoints-1; i++)
             {
-                double index = LengthBetween2Points(motionData[i + 1], motionData[i]);
+                double distance = LengthBetween2Points(motionData[i + 1], motionData[i]);
                 double timeInterval = dvt[i + 1].time - dvt[i].time;
-                index = Math.Sqrt(index);
-                motionData[i + 1].velocityOf_5Axis = index / timeInterval;
+                distance = Math.Sqrt(distance);
+                motionData[i + 1].velocityOf_5Axis = distance / timeInterval;
             }
             return 1;
         }
@@ -811,8 +811,8 @@ namespace Garretor.Motion.TrajectoryPlannings
             var rotationMatrix = new double[3][] { new double[3] {dir2[0] * dir2[0] * (1 - Math.Cos(theta)) + Math.Cos(theta), dir2[1]*dir2[0]*(1 - Math.Cos(theta)) - dir2[2] * Math.Sin(theta), dir2[2]*dir2[0] * (1 - Math.Cos(theta)) + dir2[1] * Math.Sin(theta)},
                                                    new double[3] {dir2[0] * dir2[1] * (1 - Math.Cos(theta)) + dir2[2] * Math.Sin(theta), dir2[1] * dir2[1] * (1 - Math.Cos(theta)) + Math.Cos(theta), dir2[2]*dir2[1] * (1 - Math.Cos(theta)) - dir2[0] * Math.Sin(theta)},
                                                    new double[3] {dir2[0] * dir2[2] * (1 - Math.Cos(theta)) - dir2[1] * Math.Sin(theta), dir2[1] * dir2[2] * (1 - Math.Cos(theta)) + dir2[0] * Math.Sin(theta), dir2[2]*dir2[2] * (1 - Math.Cos(theta)) + Math.Cos(theta)}};
-            var D_Vector = MatrixBuilder.DenseOfRowArrays(rotationMatrix);
-            var tmp_Vector = D_Vector * dirVector;
+            var R_Matrix = MatrixBuilder.DenseOfRowArrays(rotationMatrix);
+            var tmp_Vector = R_Matrix * dirVector;
             return new double[] { tmp_Vector[0], tmp_Vector[1], tmp_Vector[2] };
         }
         /// <summary>
@@ -1129,11 +1129,11 @@ namespace Garretor.Motion.TrajectoryPlannings
                     numTmp++;
                 }
             }
-            int output1;
+            int result;
             switch (numOfPoints)
             {
                 case 2:
-                    output1 = GetStraightLineCurve(points, deta, tempOut, ref numOfInterPoints);
+                    result = GetStraightLineCurve(points, deta, tempOut, ref numOfInterPoints);
                     break;
                 case 3:
                     {
@@ -1148,17 +1148,17 @@ namespace Garretor.Motion.TrajectoryPlannings
                             points2[1].X = points[2].X;
                             points2[1].Y = points[2].Y;
                             points2[1].Z = points[2].Z;
-                            output1 = GetStraightLineCurve(points2, deta, tempOut, ref numOfInterPoints);
+                            result = GetStraightLineCurve(points2, deta, tempOut, ref numOfInterPoints);
                         }
                         else
-                            output1 = GetCircleCurve(points, numOfPoints, deta, tempOut, ref numOfInterPoints, numOfTurns);
+                            result = GetCircleCurve(points, numOfPoints, deta, tempOut, ref numOfInterPoints, numOfTurns);
                         break;
                     }
                 default:
-                    output1 = GetCardinalSplineCurve(points.Take(numOfPoints).ToArray(), deta, tempOut, ref numOfInterPoints, tension);
+                    result = GetCardinalSplineCurve(points.Take(numOfPoints).ToArray(), deta, tempOut, ref numOfInterPoints, tension);
                     break;
             }
-            if (output1 == 1)
+            if (result == 1)
             {
                 tempOut.Add(new XYZ(points[numOfPoints - 1].X, points[numOfPoints - 1].Y, points[numOfPoints - 1].Z));
                 numOfInterPoints++;
@@ -1172,7 +1172,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                     x++;
                 }
             }
-            return output1;
+            return result;
         }
         /// <summary>
         /// 3和4轴插值函数
@@ -1199,21 +1199,21 @@ namespace Garretor.Motion.TrajectoryPlannings
             }
             if (curveType != CurveType.CircleFitting)
                 keyPoints[numOfPoints] = center;
-            int buff = 0;
+            int result = 0;
             if (curveType == CurveType.CircleFitting)
             {
                 if (numOfPoints < 3)
                     return -1;
                 else
-                    buff = GetCircleFittingCurve(points, numOfPoints, deta, tempOutputPoints, ref numOfInterPoints, numOfTurns);
+                    result = GetCircleFittingCurve(points, numOfPoints, deta, tempOutputPoints, ref numOfInterPoints, numOfTurns);
             }
             else if (curveType == CurveType.Evolvent)
             {
-                buff = GetEvolventCurve(keyPoints, numOfPoints + 1, deta, tempOutputPoints, ref numOfInterPoints, numOfTurns, rotationDirection, isClose);
+                result = GetEvolventCurve(keyPoints, numOfPoints + 1, deta, tempOutputPoints, ref numOfInterPoints, numOfTurns, rotationDirection, isClose);
             }
             else if (curveType == CurveType.Helix)
             {
-                buff = GetHelixCurve(keyPoints, numOfPoints + 1, deta, tempOutputPoints, ref numOfInterPoints, numOfTurns, rotationDirection);
+                result = GetHelixCurve(keyPoints, numOfPoints + 1, deta, tempOutputPoints, ref numOfInterPoints, numOfTurns, rotationDirection);
             }
             // 输出
             int index = 0;
@@ -1223,7 +1223,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                 outp[index] = pp;
                 index++;
             }
-            return buff;
+            return result;
         }
         /// <summary>
         /// 插值样条曲线
@@ -1324,31 +1324,31 @@ namespace Garretor.Motion.TrajectoryPlannings
             var C = VectorBuilder.DenseOfArray(new double[3] { points[2].X, points[2].Y, points[2].Z });
             var centerPoint = VectorBuilder.Dense(3);
 
-            var CA = B - A;
+            var AB = B - A;
             var BC = C - B;
-            var CC = C - A;
-            var isThreePointInOneLine = Cross(CA, BC, 3);
-            if (isThreePointInOneLine.Norm(2) == 0)
+            var AC = C - A;
+            var N_ABC = Cross(AB, BC, 3);
+            if (N_ABC.Norm(2) == 0)
             {
                 return -1;
             }
-            if (isThreePointInOneLine.Norm(2) == CA.Norm(2) * BC.Norm(2))
+            if (N_ABC.Norm(2) == AB.Norm(2) * BC.Norm(2))
             {
                 centerPoint = (A + C) / 2.0;
             }
-            else if (Cross(CA, CC, 3).Norm(2) == CA.Norm(2) * CC.Norm(2))
+            else if (Cross(AB, AC, 3).Norm(2) == AB.Norm(2) * AC.Norm(2))
             {
                 centerPoint = (B + C) / 2.0;
             }
-            else if (Cross(BC, CC, 3).Norm(2) == BC.Norm(2) * CC.Norm(2))
+            else if (Cross(BC, AC, 3).Norm(2) == BC.Norm(2) * AC.Norm(2))
             {
                 centerPoint = (A + B) / 2.0;
             }
             else
             {
                 // 第一个平面
-                var N_Matrix = MatrixBuilder.DenseOfRowVectors(new Vector<double>[3] { isThreePointInOneLine, CA, BC });
-                var N_Vector = VectorBuilder.Dense(new double[3] { isThreePointInOneLine * A, CA * (A + B) / 2.0, BC * (B + C) / 2.0 });
+                var N_Matrix = MatrixBuilder.DenseOfRowVectors(new Vector<double>[3] { N_ABC, AB, BC });
+                var N_Vector = VectorBuilder.Dense(new double[3] { N_ABC * A, AB * (A + B) / 2.0, BC * (B + C) / 2.0 });
                 centerPoint = N_Matrix.Inverse() * N_Vector;
             }
             double R = (A - centerPoint).Norm(2);
@@ -1483,14 +1483,14 @@ namespace Garretor.Motion.TrajectoryPlannings
             var t = VectorBuilder.Dense(new double[3] { 0, 0, 0 });
             output.Add(new XYZ(A[0],A[1],A[2]));
             numOfInterPoints = numOfInterPoints + 1;
-            double args = 0;
+            double theta = 0;
             double x = 0;
             for (int i = 1; i <= numOfInterPoints - 1; i++)
             {
                 x = i * deta;
-                args = DichotomySolveEvolvent(0.0, theta_Max, x, 1e-5, radius, LengthOfEvolvent);
-                p[0] = radius * (Math.Cos(args) + args * Math.Sin(args));
-                p[1] = radius * (Math.Sin(args) - args * Math.Cos(args));
+                theta = DichotomySolveEvolvent(0.0, theta_Max, x, 1e-5, radius, LengthOfEvolvent);
+                p[0] = radius * (Math.Cos(theta) + theta * Math.Sin(theta));
+                p[1] = radius * (Math.Sin(theta) - theta * Math.Cos(theta));
                 p[2] = 0;
                 t = newCoordinateSystem * p + C;
                 output.Add(new XYZ(t.ToArray()));
@@ -1643,12 +1643,12 @@ namespace Garretor.Motion.TrajectoryPlannings
             var PN = VectorBuilder.Dense(new double[3] { 0, 0, 0 });
             // 求插补点坐标
             numOfInterPoints = numOfInterPoints + 1;
-            double tmpTheta = 0; double tmpItera = 0; double a3 = 0;
+            double tmpLength = 0; double tmpItera = 0; double a3 = 0;
             double[] tempPoint = new double[3];
             for (int i = 0; i <= numOfInterPoints - 1; i++)
             {
-                tmpTheta = deta * i + GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Min);
-                tmpItera = stepDis == 0 ? deta * i / Math.Sqrt(radius * radius + heightDiff * heightDiff) : DichotomySolveHelix(theta_Min, theta_Max, tmpTheta, 1e-5, theta_fai, theta_h, GetLengthOfArchimedesHelix);
+                tmpLength = deta * i + GetLengthOfArchimedesHelix(theta_fai, theta_h, theta_Min);
+                tmpItera = stepDis == 0 ? deta * i / Math.Sqrt(radius * radius + heightDiff * heightDiff) : DichotomySolveHelix(theta_Min, theta_Max, tmpLength, 1e-5, theta_fai, theta_h, GetLengthOfArchimedesHelix);
                 a3 = tmpItera - theta_Min;
                 P[0] = (radius + stepDis * a3) * Math.Cos(a3);
                 P[1] = (radius + stepDis * a3) * Math.Sin(a3);
@@ -1777,7 +1777,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             // 5轴
             int[] numOfFiveAxisPoints = new int[input.NumOfPoint];
             double RTCP_degree = 0;
-            bool flags = false;
+            bool isDoneRtcp = false;
             GetDVTpara dVTparam = new GetDVTpara(0,0,0);
             DisVelTime[] outputDVTTmp = new DisVelTime[1];
             for (int xx = 1; xx < input.NumOfPoint; xx++)
@@ -1809,7 +1809,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         outputDVT.coordinates.Add(fivePoint[index - numOfFiveAxisPoints[0]]);
                     }
                     outputDVTTmp = new DisVelTime[fivePoint.Length];
-                    if (RtcpDVT(RTCP_degree, fivePoint.Length, flags, isStart, ref dVTparam, input.deta_deg, ref outputDVTTmp, outputDVTList.Last(), input.velParam.ToArray()) == 1)
+                    if (RtcpDVT(RTCP_degree, fivePoint.Length, isDoneRtcp, isStart, ref dVTparam, input.deta_deg, ref outputDVTTmp, outputDVTList.Last(), input.velParam.ToArray()) == 1)
                     {
                         foreach (var hh in outputDVTTmp)
                         {
@@ -1817,7 +1817,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         }
                     }
                     numOfFiveAxisPoints[0] = numOfFiveAxisPoints[0] + numOfFiveAxisPoints[xx];
-                    flags = true;
+                    isDoneRtcp = true;
                 }
                 else
                 {
@@ -1842,7 +1842,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         fivePoint[index - numOfFiveAxisPoints[0]].Z = Point1[2] + (1.0 / numInterpPoints) * (index - numOfFiveAxisPoints[0]) * z_ip;
                         outputDVT.coordinates.Add(fivePoint[index - numOfFiveAxisPoints[0]]);
                     }
-                    if (flags == false)
+                    if (isDoneRtcp == false)
                     {
                         for (int index = 0; index < numInterpPoints; index++)
                         {
@@ -1872,7 +1872,7 @@ namespace Garretor.Motion.TrajectoryPlannings
                         }
                         dVTparam.Modify( numInterpPoints, normPoint1ToPoint2);
                     }
-                    flags = false;
+                    isDoneRtcp = false;
                     numOfFiveAxisPoints[0] = numOfFiveAxisPoints[0] + numOfFiveAxisPoints[xx];
                 }
                 GC.Collect();
@@ -1887,7 +1887,7 @@ namespace Garretor.Motion.TrajectoryPlannings
             }
             outputDVT.coordinates.Add(new XYZABC(Point2.ToArray()));
             outputDVT.numInterpPoints = numOfFiveAxisPoints[0] + 1;
-            if (flags)
+            if (isDoneRtcp)
             {
                 GetDisVelTime(ref outputDVTTmp, outputDVTList.Last(), input.angVelParam.ToArray(), dVTparam.lengthBetweenPoints, dVTparam.length, dVTparam.indexOfEnd - dVTparam.indexOfStart);
             }
